@@ -1,5 +1,4 @@
 using LorveTec.Types;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
 using System;
