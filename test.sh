@@ -25,3 +25,4 @@ fi
 dotnet build 001_LorveTec/src/LorveTec.csproj
 dotnet build 002_WonkyOctoCat/example
 dotnet test tests/WonkyOctoCat.Tests
+dotnet test tests/LorveTec.Tests

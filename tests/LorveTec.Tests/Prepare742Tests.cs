@@ -1,0 +1,36 @@
+namespace LorveTec.Tests
+{
+    using LorveTec.ViewModels;
+    using System.Collections.Generic;
+    using System.IO;
+    using Xunit;
+
+    /// <summary>
+    /// Prepare 742: tab-separated lines become the quoted, comma-separated lines of a .742 file.
+    /// </summary>
+    public class Prepare742Tests
+    {
+        private static string[] Process(Prepare742ViewModel viewModel, params string[] lines)
+        {
+            var output = Path.Combine(TestFolders.NewFolder(), "out.742");
+            viewModel.DoProcessing(output, new List<string>(lines), null);
+            return File.ReadAllLines(output);
+        }
+
+        [Fact]
+        public void DoProcessing_PrefixesTheFileAndARunningIdFromIdStart()
+        {
+            var viewModel = new Prepare742ViewModel(new Controller()) { File = "a", AutoId = true, IdStart = 10 };
+
+            Assert.Equal(new[] { "\"a\",\"10\",\"x\",\"y\"", "\"a\",\"11\",\"z\",\"w\"" }, Process(viewModel, "x\ty", "z\tw"));
+        }
+
+        [Fact]
+        public void DoProcessing_ReplaceEmpty_PutsSkipInEveryEmptyField()
+        {
+            var viewModel = new Prepare742ViewModel(new Controller()) { ReplaceEmpty = true };
+
+            Assert.Equal(new[] { "\"x\",\"<!Skip!>\",\"y\"", "\"<!Skip!>\",\"z\"" }, Process(viewModel, "x\t\ty", " \tz"));
+        }
+    }
+}
