@@ -96,8 +96,8 @@ namespace WonkyOctoCat
             var command = new NpgsqlCommand(query, connection);
             foreach (var parameter in parameters)
                 command.Parameters.Add(parameter);
-            // If ExecuteReader throws, the connection opened above is left open because no using
-            // block guards it.
+            // If ExecuteReader throws, Npgsql closes the connection opened above, as
+            // CloseConnection asks.
             return command.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
@@ -145,7 +145,8 @@ namespace WonkyOctoCat
             // unknown or empty name can fail instead of returning an empty list. Only tables
             // visible on the search path are matched, system columns with attnum <= 0 and dropped
             // columns are excluded, and DISTINCT plus ORDER BY a.attnum return each column once in
-            // declaration order.
+            // declaration order. quote_ident keeps the name's capitals for the cast, as relname
+            // compares them.
             using (var reader = GetReader(@"
     SELECT DISTINCT
         a.attnum as number,
@@ -157,7 +158,7 @@ namespace WonkyOctoCat
 	            b.attname
 	        FROM pg_index, pg_class, pg_attribute b, pg_namespace 
 	        WHERE 
-	            pg_class.oid = @tableName::regclass AND 
+	            pg_class.oid = quote_ident(@tableName)::regclass AND 
 	            indrelid = pg_class.oid AND 
 	            pg_class.relnamespace = pg_namespace.oid AND 
 	            b.attrelid = pg_class.oid AND 
@@ -210,9 +211,8 @@ namespace WonkyOctoCat
         {
             // "postgres" is hard-coded, so safe mode needs that database to exist on the server.
             var db = safe ? "postgres" : Database;
-            // Values are placed into the string without escaping, so a value containing ';' or '='
-            // changes how the connection string is parsed.
-            var connectionString = string.Format("Server = {0}; Port = {1}; Database = {2};User Id={3};Password={4};", Server, Port, db, Username, Password);
+            // The builder quotes each value, so a ';' or '=' in one stays part of that value.
+            var connectionString = new NpgsqlConnectionStringBuilder { Host = Server, Port = Port, Database = db, Username = Username, Password = Password }.ConnectionString;
             return new NpgsqlConnection(connectionString);
         }
 

@@ -21,6 +21,7 @@ CREATE SCHEMA extra;
 CREATE TABLE public.orders (id integer NOT NULL, line integer NOT NULL, obsolete integer, note varchar(40), PRIMARY KEY (id, line));
 ALTER TABLE public.orders DROP COLUMN obsolete;
 CREATE TABLE public.customers (id integer PRIMARY KEY);
+CREATE TABLE public.""orderLines"" (id integer PRIMARY KEY);
 CREATE TABLE extra.audit (entry text);");
         }
 
@@ -80,7 +81,7 @@ CREATE TABLE extra.audit (entry text);");
         public void GetTableList_ListsTheTablesOfOneSchema()
         {
             var tables = _client.GetTableList("public").ToList();
-            Assert.Equal(new[] { "customers", "orders" }, tables.Select(t => t.Name));
+            Assert.Equal(new[] { "customers", "orderLines", "orders" }, tables.Select(t => t.Name));
             Assert.All(tables, t => Assert.Equal("public", t.Schema));
             Assert.All(tables, t => Assert.Equal(_database, t.Catalog));
             Assert.Contains(_client.GetTableList("extra"), t => t.Name == "audit");
@@ -95,6 +96,8 @@ CREATE TABLE extra.audit (entry text);");
             Assert.Equal(new[] { "integer", "integer", "character varying(40)" }, columns.Select(c => c.DataType));
             Assert.Equal(new[] { true, true, false }, columns.Select(c => c.NotNull));
             Assert.Equal(new[] { true, true, false }, columns.Select(c => c.PrimaryKey));
+            // A name with capitals is matched as it is, not folded to lower case.
+            Assert.True(Assert.Single(_client.GetColumnList("orderLines")).PrimaryKey);
         }
 
         [Fact]
@@ -109,6 +112,9 @@ CREATE TABLE extra.audit (entry text);");
         {
             Assert.Equal("postgres", CurrentDatabase(_client.GetConnection(true)));
             Assert.Equal(_database, CurrentDatabase(_client.GetConnection()));
+            // A ';' or '=' in a value stays inside that value.
+            _client.Password = "pa;ss=word";
+            Assert.Equal("pa;ss=word", new NpgsqlConnectionStringBuilder(_client.GetConnection().ConnectionString).Password);
         }
 
         [Fact]
