@@ -1,8 +1,11 @@
 namespace LorveTec.Tests
 {
     using LorveTec.ViewModels;
+    using Prism.Interactivity.InteractionRequest;
+    using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Threading.Tasks;
     using Xunit;
 
     /// <summary>
@@ -31,6 +34,19 @@ namespace LorveTec.Tests
             var viewModel = new Prepare742ViewModel(new Controller()) { ReplaceEmpty = true };
 
             Assert.Equal(new[] { "\"x\",\"<!Skip!>\",\"y\"", "\"<!Skip!>\",\"z\"" }, Process(viewModel, "x\t\ty", " \tz"));
+        }
+
+        [Fact]
+        public async Task Create742_AFileThatCannotBeWrittenIsShownAndEndsTheWait()
+        {
+            var viewModel = new Prepare742ViewModel(new Controller());
+            var shown = new TaskCompletionSource<Notification>();
+            viewModel.Notify.Raised += (sender, e) => shown.SetResult((Notification)e.Context);
+
+            viewModel.Create742(Path.Combine(TestFolders.NewFolder(), "missing", "out"), new List<string> { "x" });
+
+            Assert.Contains("out.742", (string)(await shown.Task.WaitAsync(TimeSpan.FromSeconds(30))).Content);
+            Assert.False(viewModel.WaitForProcess.InProgress);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using LorveTec.Types;
+using Prism.Interactivity.InteractionRequest;
 
 namespace LorveTec.ViewModels
 {
@@ -106,8 +107,8 @@ namespace LorveTec.ViewModels
         }
 
         /// <summary>
-        /// async void so it can be wired straight to the UI; an exception after the await is not
-        /// observed by any caller.
+        /// async void so it can be wired straight to the UI; a failure while writing the file ends
+        /// the wait and is shown on Notify.
         /// </summary>
         public async void Create742(string outputFile, List<string> data)
         {
@@ -130,7 +131,16 @@ namespace LorveTec.ViewModels
                 WaitForProcess.Message = report.Message;
             });
 
-            await Task.Run(() => { DoProcessing(outputFile, data, progress); });
+            try
+            {
+                await Task.Run(() => { DoProcessing(outputFile, data, progress); });
+            }
+            catch (Exception e)
+            {
+                WaitForProcess.InProgress = false;
+                Notify.Raise(new Notification { Title = "Create 742", Content = e.Message });
+                return;
+            }
 
             WaitForProcess.InProgress = false;
             // Opens Explorer with the new file selected; the path is quoted so folders with spaces
@@ -151,8 +161,8 @@ namespace LorveTec.ViewModels
             {
                 fileed = "\"" + File + "\",";
             }
-            var fs = new FileStream(outputFile, FileMode.Create);
-            var sw = new StreamWriter(fs);
+            using var fs = new FileStream(outputFile, FileMode.Create);
+            using var sw = new StreamWriter(fs);
 
             // Divisor for the percentage, so the last line reports 100: with 5 lines, line 4 gives
             // 4/4*100. With one line the divisor is zero and the double division yields NaN, not

@@ -307,7 +307,7 @@ namespace LorveTec.ViewModels
             var current = Files.Items.ToList();
             foreach (var changedFile in current)
             {
-                if (!IsValidFileType(changedFile.Custom.FullName))
+                if (changedFile.Custom == null || !IsValidFileType(changedFile.Custom.FullName))
                 {
                     Files.Items.Remove(changedFile);
                     continue;
@@ -315,7 +315,7 @@ namespace LorveTec.ViewModels
                 // Files directly in the new version folder count as placed only when a project
                 // whose name contains fix, dev1 or patches lists them; deeper files count in any
                 // project.
-                if (changedFile.Custom.DirectoryName == NewVersionFolder)
+                if (string.Equals(changedFile.Custom.DirectoryName, Path.TrimEndingDirectorySeparator(Path.GetFullPath(NewVersionFolder)), StringComparison.OrdinalIgnoreCase))
                 {
                     if (projectfiles.Where(t => releaseProjNames.Any(t.Item1.Contains)).Where(t => t.Item2.ToLower() == changedFile.Custom.FullName.ToLower()).Count() > 0)
                     {
