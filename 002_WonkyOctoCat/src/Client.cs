@@ -127,7 +127,7 @@ namespace WonkyOctoCat
             {
                 connection.Open();
                 var command = new NpgsqlCommand(script, connection);
-                var set = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
             }
         }
 
@@ -187,11 +187,11 @@ namespace WonkyOctoCat
                     // type the server returns for attnum is accepted.
                     var setters = new Dictionary<int, Action<object>>()
                 {
-                    [0] = new Action<object>((value) => { item.Number = int.Parse(value.ToString()); }),
-                    [1] = new Action<object>((value) => item.Name = value as string),
-                    [2] = new Action<object>((value) => item.DataType = value as string),
-                    [3] = new Action<object>((value) => item.NotNull = (bool)value),
-                    [4] = new Action<object>((value) => item.PrimaryKey = (bool)value)
+                    [0] = value => { item.Number = int.Parse(value.ToString()); },
+                    [1] = value => item.Name = value as string,
+                    [2] = value => item.DataType = value as string,
+                    [3] = value => item.NotNull = (bool)value,
+                    [4] = value => item.PrimaryKey = (bool)value
                 };
 
                     MapReaderToItem(setters, reader);
@@ -235,9 +235,9 @@ namespace WonkyOctoCat
 
                     var setters = new Dictionary<int, Action<object>>()
                 {
-                    [0] = new Action<object>((value) => item.Name = value as string),
-                    [1] = new Action<object>((value) => item.IsTemplate = (bool?)value),
-                    [2] = new Action<object>((value) => item.ConnectionLimit = ((int)value == -1) ? double.PositiveInfinity : ((double)(int)value))
+                    [0] = value => item.Name = value as string,
+                    [1] = value => item.IsTemplate = (bool?)value,
+                    [2] = value => item.ConnectionLimit = (int)value == -1 ? double.PositiveInfinity : (int)value
                 };
                     MapReaderToItem(setters, reader);
                     output.Add(item);
@@ -264,9 +264,9 @@ namespace WonkyOctoCat
 
                     var setters = new Dictionary<int, Action<object>>()
                 {
-                    [0] = new Action<object>((value) => item.Catalog = value as string),
-                    [1] = new Action<object>((value) => item.Name = value as string),
-                    [2] = new Action<object>((value) => item.Owner = value as string)
+                    [0] = value => item.Catalog = value as string,
+                    [1] = value => item.Name = value as string,
+                    [2] = value => item.Owner = value as string
                 };
                     MapReaderToItem(setters, reader);
                     output.Add(item);
@@ -295,9 +295,9 @@ namespace WonkyOctoCat
 
                     var setters = new Dictionary<int, Action<object>>()
                 {
-                    [0] = new Action<object>((value) => item.Catalog = value as string),
-                    [1] = new Action<object>((value) => item.Schema = value as string),
-                    [2] = new Action<object>((value) => item.Name = value as string)
+                    [0] = value => item.Catalog = value as string,
+                    [1] = value => item.Schema = value as string,
+                    [2] = value => item.Name = value as string
                 };
                     MapReaderToItem(setters, reader);
                     output.Add(item);
