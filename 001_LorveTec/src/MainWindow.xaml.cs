@@ -78,7 +78,7 @@ namespace LorveTec
             if (!Debugger.IsAttached)
             {
                 //Find the updater
-                string updater = Path.GetDirectoryName(System.AppDomain.CurrentDomain.BaseDirectory) + "\\" +  "updater.exe";
+                string updater = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory) + "\\updater.exe";
                 if(File.Exists(updater))
                 {
                     Process.Start(updater, "/silent");

@@ -154,12 +154,12 @@ namespace LorveTec.ViewModels
         /// </summary>
         public void DoProcessing(string outputFile, List<string> data, IProgress<ProgressReport> progress)
         {
-            var delimitRx = Convert.ToChar(9).ToString();
-            var fileed = "";
+            var delimiter = "\t";
+            var filePrefix = "";
             var cnt = IdStart;
             if (!string.IsNullOrWhiteSpace(File))
             {
-                fileed = "\"" + File + "\",";
+                filePrefix = "\"" + File + "\",";
             }
             using var fs = new FileStream(outputFile, FileMode.Create);
             using var sw = new StreamWriter(fs);
@@ -204,26 +204,22 @@ namespace LorveTec.ViewModels
                     line += "\"";
                 }
 
-                line = line.Replace(delimitRx, "\",\"");
+                line = line.Replace(delimiter, "\",\"");
                
                 if (AutoId)
                 {
                     // Example with File "a" and IdStart 10: a line "x<tab>y" becomes
                     // "a","10","x","y".
-                    line = fileed + "\"" + cnt + "\"," + line;
+                    line = filePrefix + "\"" + cnt + "\"," + line;
                     cnt++;
                 }
                 else
                 {
-                    line = fileed + line;
+                    line = filePrefix + line;
                 }
                 
                 sw.WriteLine(line);
             }
-            sw.Close();
-            fs.Close();
-            sw.Dispose();
-            fs.Dispose();
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using LorveTec.TreeViewGroups;
 using LorveTec.Types;
-using Newtonsoft.Json;
 
 namespace LorveTec.ViewModels
 {

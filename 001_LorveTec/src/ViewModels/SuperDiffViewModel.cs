@@ -48,11 +48,11 @@ namespace LorveTec.ViewModels
         /// </summary>
         void Diff(object arg)
         {
-            var So = new FileDiffInfo();
-            So.Custom = CustomSelected.Custom;
-            So.Old = _SuperDiffSelectedItems[0].Custom;
-            So.New = _SuperDiffSelectedItems.Count > 1 ? _SuperDiffSelectedItems[1].Custom : null;
-            Tools.ShowDiffOfFiles(So, false);
+            var files = new FileDiffInfo();
+            files.Custom = CustomSelected.Custom;
+            files.Old = _SuperDiffSelectedItems[0].Custom;
+            files.New = _SuperDiffSelectedItems.Count > 1 ? _SuperDiffSelectedItems[1].Custom : null;
+            Tools.ShowDiffOfFiles(files, false);
             FilesDiffed?.Invoke(this, new());
         }
 
@@ -79,11 +79,11 @@ namespace LorveTec.ViewModels
         /// </summary>
         void Merge(object arg)
         {
-            var So = new FileDiffInfo();
-            So.Custom = CustomSelected.Custom;
-            So.Old = _SuperDiffSelectedItems[0].Custom;
-            So.New = _SuperDiffSelectedItems.Count > 1 ? _SuperDiffSelectedItems[1].Custom : null;
-            Tools.ShowDiffOfFiles(So, true);
+            var files = new FileDiffInfo();
+            files.Custom = CustomSelected.Custom;
+            files.Old = _SuperDiffSelectedItems[0].Custom;
+            files.New = _SuperDiffSelectedItems.Count > 1 ? _SuperDiffSelectedItems[1].Custom : null;
+            Tools.ShowDiffOfFiles(files, true);
             FilesMerged?.Invoke(this, new());
         }
 

@@ -35,7 +35,7 @@ namespace LorveTec.ViewModels
 				};
 				Controller.Settings.PropertyChanged += Settings_PropertyChanged;
 			}
-			private void Settings_PropertyChanged(object? sender, PropertyChangedEventArgs e)
+			private void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
 			{
 				// A change made to the settings from outside this view model also reloads the
 				// solutions.
@@ -173,7 +173,7 @@ namespace LorveTec.ViewModels
 				}
 				differ.DiffFiles(CustomFolder, PreviousParentFolder, NewParentFolder, solution);
 			}
-			private void Differ_Finished(object? sender, EventArgs e)
+			private void Differ_Finished(object sender, EventArgs e)
 			{
 				Files.Items.Clear();
 				foreach(FileDiffInfo file in (sender as FolderDiff).Files)
@@ -186,7 +186,7 @@ namespace LorveTec.ViewModels
 				FindStrayFiles();
 				FoldersDiffed?.Invoke(this, new EventArgs());
 			}
-			private void Differ_PropertyChanged(object? sender, PropertyChangedEventArgs e)
+			private void Differ_PropertyChanged(object sender, PropertyChangedEventArgs e)
 			{
 				switch (e.PropertyName.ToLower())
 				{
@@ -211,7 +211,7 @@ namespace LorveTec.ViewModels
 					}
 				}
 			}
-			private void Differ_ConfirmRaised(object? sender, InteractionRequestedEventArgs e)
+			private void Differ_ConfirmRaised(object sender, InteractionRequestedEventArgs e)
 			{
 				// Requests arriving while the confirmation is not alive are dropped.
 				if(IsConfirmAlive)
@@ -219,7 +219,7 @@ namespace LorveTec.ViewModels
 					_Confirm.Raise(e.Context as Confirmation);
 				}
 			}
-			private void Differ_NotifyRaised(object? sender, InteractionRequestedEventArgs e)
+			private void Differ_NotifyRaised(object sender, InteractionRequestedEventArgs e)
 			{
 				if(IsNotifyAlive)
 				{
