@@ -41,7 +41,10 @@ namespace LorveTec.Types
 				WaitForProcess.Message = report.Message;
 			});
 
-			var found = await Task.Run(() => CompareFiles(customFolder, previousFolder, newFolder, solution, progress));
+			// ForceYielding: even when the worker is already done, the rest runs later on the calling
+			// thread, so callers that attach Finished after this call still get it.
+			var found = await Task.Run(() => CompareFiles(customFolder, previousFolder, newFolder, solution, progress))
+				.ConfigureAwait(ConfigureAwaitOptions.ContinueOnCapturedContext | ConfigureAwaitOptions.ForceYielding);
 			Files.AddRange(found);
 
 			WaitForProcess.InProgress = false;
