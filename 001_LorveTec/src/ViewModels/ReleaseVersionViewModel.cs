@@ -305,6 +305,7 @@ namespace LorveTec.ViewModels
             string[] releaseProjNames = { "fix", "dev1", "patches" };
             // Iterates a copy because items are removed from Files.Items inside the loop.
             var current = Files.Items.ToList();
+            var newVersionFolder = Path.TrimEndingDirectorySeparator(Path.GetFullPath(NewVersionFolder));
             foreach (var changedFile in current)
             {
                 if (changedFile.Custom == null || !IsValidFileType(changedFile.Custom.FullName))
@@ -315,7 +316,7 @@ namespace LorveTec.ViewModels
                 // Files directly in the new version folder count as placed only when a project
                 // whose name contains fix, dev1 or patches lists them; deeper files count in any
                 // project.
-                if (string.Equals(changedFile.Custom.DirectoryName, Path.TrimEndingDirectorySeparator(Path.GetFullPath(NewVersionFolder)), StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(changedFile.Custom.DirectoryName, newVersionFolder, StringComparison.OrdinalIgnoreCase))
                 {
                     if (projectfiles.Where(t => releaseProjNames.Any(t.Item1.Contains)).Where(t => t.Item2.ToLower() == changedFile.Custom.FullName.ToLower()).Count() > 0)
                     {
